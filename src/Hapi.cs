@@ -182,6 +182,14 @@ public enum HAPI_License : int
     HAPI_LICENSE_HOUDINI_INDIE = 5,
     HAPI_LICENSE_MAX = 6
 }
+public enum HAPI_PackedPrimInstancingMode : int
+{
+    HAPI_PACKEDPRIM_INSTANCING_MODE_INVALID = -1,
+    HAPI_PACKEDPRIM_INSTANCING_MODE_DISABLED = 0,
+    HAPI_PACKEDPRIM_INSTANCING_MODE_HIERARCHY = 1,
+    HAPI_PACKEDPRIM_INSTANCING_MODE_FLAT = 2,
+    HAPI_PACKEDPRIM_INSTANCING_MODE_MAX = 3
+}
 /// <summary>
 /// Field order is the native layout; reordering, adding or removing fields breaks marshalling.
 /// </summary>
