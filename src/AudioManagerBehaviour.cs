@@ -1,6 +1,7 @@
 /*
  * Plays the game's sounds: named UI clips, the talking blip, and footsteps that loop while the
- * player walks. Words to pronounce go to the web page's speech with the current language code.
+ * player walks. Words to pronounce go to the web page's speech with the current language code;
+ * there is nothing to say for an empty word.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -50,6 +51,10 @@ public class AudioManagerBehaviour : MonoBehaviour
 
     public void SubmitWebGLEvent(string word)
     {
+        if (string.IsNullOrEmpty(word))
+        {
+            return;
+        }
         Application.ExternalCall("Speak", word, LocalizationManager.instance.currentLanguageCode);
     }
 }

@@ -52,10 +52,9 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
             PlayerMovement.instance.canMove = false;
         }
 
-        // A saved choice bypasses the menu. The learningEnglish argument is false here, but the
-        // saved learningEnglish flag still picks the English speech code later.
+        // A saved choice bypasses the menu, learning English again when the save says so.
         if (PlayerManager.instance != null && !string.IsNullOrEmpty (PlayerManager.instance.saveGameInfo.chosenLanguage)) {
-            SelectLanguage (PlayerManager.instance.saveGameInfo.chosenLanguage, false);
+            SelectLanguage (PlayerManager.instance.saveGameInfo.chosenLanguage, PlayerManager.instance.saveGameInfo.learningEnglish);
             return;
         }
         languageDetailsPopVisible = languageDetails.transform.parent.GetComponent<PopVisible> ();

@@ -769,8 +769,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
                  if (ConceptDictionary.synonyms.ContainsValue(inputField.text))
                  {
                      string key = ConceptDictionary.synonyms.FirstOrDefault(x => x.Value == inputField.text).Key;
-                     conceptWord = ConceptDictionary.synonyms[key];
-                     isCorrect = inputField.text.ToLower().Equals(conceptWord.ToLower());
+                     isCorrect = key.ToLower().Equals(conceptWord.ToLower());
                  }
              }
              if (isCorrect)
@@ -832,8 +831,8 @@ public class ConceptSceneBehaviour : MonoBehaviour
         if (!string.IsNullOrEmpty(wordLearnt))
         {
             wordLearnt = wordLearnt.Replace('+', ' ');
-            GateProgressBehaviour.instance.UpdateWordCount();
             PlayerManager.instance.saveGameInfo.vocabOriginal.Add(wordLearnt);
+            GateProgressBehaviour.instance.UpdateWordCount();
 
             PlayerManager.instance.saveGameInfo.vocabTranslated.Add(wordToLearn);
             if (!string.IsNullOrEmpty(wordToLearnNativeScript))

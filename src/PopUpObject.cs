@@ -148,8 +148,8 @@ public class PopUpObject : MonoBehaviour
             }
             word                        = word.Replace('+', ' ');
         
-            GateProgressBehaviour.instance.UpdateWordCount();
             PlayerManager.instance.saveGameInfo.vocabOriginal.Add    (word);
+            GateProgressBehaviour.instance.UpdateWordCount();
             PlayerManager.instance.saveGameInfo.vocabTranslated.Add  (wordTranslated);
             
             if(!String.IsNullOrEmpty(wordNativeScript)) {

@@ -4,9 +4,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine {
+    internal static class Json {
+        internal static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+    }
+
     public static class Time {
         public static float time;
         public static float deltaTime => 1f / 60;
@@ -40,7 +45,7 @@ namespace UnityEngine {
         public static int targetFrameRate;
         public static void Quit() => Engine.Quit();
         public static void ExternalCall(string functionName, params object[] args) =>
-            Engine.Print("[page] " + functionName + "(" + string.Join(", ", args.Select(a => JsonSerializer.Serialize(a?.ToString()))) + ")");
+            Engine.Print("[page] " + functionName + "(" + string.Join(", ", args.Select(a => JsonSerializer.Serialize(a?.ToString(), Json.options))) + ")");
     }
 
     // Kept in one JSON file, written on each change.
@@ -55,7 +60,7 @@ namespace UnityEngine {
         public static string GetString(string key) => Values.TryGetValue(key, out string v) ? v : "";
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
-        static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(values));
+        static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(values, Json.options));
     }
 
     public class TextAsset : Object {
