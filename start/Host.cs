@@ -216,7 +216,7 @@ public class Host
         }
         Engine.mouseHeld = false;
         Engine.mouseUp = true;
-        Frames(1);
+        Frames(7);
     }
 
     // A text is visible while its object is active, its canvas on and its colour not clear.

@@ -100,14 +100,15 @@ namespace UnityEngine {
         public bool isPlaying { get; private set; }
 
         public void Play() {
-            isPlaying = loop || clip != null;
+            if (clip == null) return;
+            isPlaying = true;
             Camera listener = Engine.Active().Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
             if (hearingDistance > 0 && (listener == null || Vector3.Distance(listener.transform.position, transform.position) > hearingDistance)) return;
-            Engine.Print("[sound] " + (clip != null ? clip.name : "(no clip)") + (loop ? " (loop)" : ""));
+            Engine.Print("[sound] " + clip.name + (loop ? " (loop)" : ""));
         }
 
         public void Stop() {
-            if (isPlaying && loop) Engine.Print("[sound] " + clip?.name + " stopped");
+            if (isPlaying && loop) Engine.Print("[sound] " + clip.name + " stopped");
             isPlaying = false;
         }
     }
