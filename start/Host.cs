@@ -211,7 +211,7 @@ public class Host
         Frames(1);
         for (int i = 0; i < 10; i++)
         {
-            Engine.mousePosition += delta / 10;
+            Engine.mousePosition += delta * 0.1f;
             Frames(1);
         }
         Engine.mouseHeld = false;
@@ -232,7 +232,7 @@ public class Host
                 {
                     case Text t: text = t.text; color = t.color; on = t.enabled; break;
                     case TextMeshProUGUI t: text = t.text; color = t.color; on = t.enabled; break;
-                    case TextMeshPro t: text = t.text; color = t.color; on = t.enabled; break;
+                    case TextMeshPro t: text = t.text; color = Color.white; on = t.enabled; break;
                     default: continue;
                 }
                 if (!on || color.a <= 0 || string.IsNullOrEmpty(text) || Ancestors(g).Any(a => a.GetComponent<Canvas>()?.enabled == false)) continue;

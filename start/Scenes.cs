@@ -418,7 +418,7 @@ public static class Scenes
         bubble.AddComponent<BoxCollider>();
         bubble.AddComponent<CameraFacingBillboard>();
         bubble.AddComponent<WalkingNPCBubbleBehaviour>();
-        Obj("Thought Text", bubble.transform).AddComponent<TextMeshPro>().color = Color.black;
+        Obj("Thought Text", bubble.transform).AddComponent<TextMeshPro>();
         return g;
     }
 

@@ -7,7 +7,6 @@ namespace TMPro {
     public class TextMeshPro : Behaviour {
         public string text = "";
         public TextMeshProFont font;
-        public Color color = Color.white;
     }
 
     public class TextMeshProUGUI : Behaviour {

@@ -26,7 +26,7 @@ namespace UnityEngine.UI {
             internal List<Action> listeners = new List<Action>();
             public void AddListener(Action call) => listeners.Add(call);
             internal void Invoke() { foreach (Action a in listeners.ToArray()) a(); }
-            public object Copy() => new ButtonClickedEvent { listeners = new List<Action>(listeners) };
+            object ICopied.Copy() => new ButtonClickedEvent { listeners = new List<Action>(listeners) };
         }
     }
 

@@ -62,8 +62,8 @@ namespace UnityEngine {
 
     // A collider is an axis-aligned box round its object: center and size in local units.
     public class Collider : Component {
-        public bool isTrigger;
-        public Vector3 center;
+        internal bool isTrigger;
+        internal Vector3 center;
         internal virtual Vector3 Size => new Vector3(1, 1, 1);
         public Bounds bounds {
             get {
@@ -74,12 +74,12 @@ namespace UnityEngine {
     }
 
     public class BoxCollider : Collider {
-        public Vector3 size = new Vector3(1, 1, 1);
+        internal Vector3 size = new Vector3(1, 1, 1);
         internal override Vector3 Size => size;
     }
 
     public class CapsuleCollider : Collider {
-        public float radius = 0.5f, height = 2;
+        internal float radius = 0.5f, height = 2;
         internal override Vector3 Size => new Vector3(radius * 2, height, radius * 2);
     }
 
@@ -95,7 +95,7 @@ namespace UnityEngine {
     // the listening camera is that close.
     public class AudioSource : Behaviour {
         public AudioClip clip;
-        public bool loop;
+        internal bool loop;
         internal float hearingDistance;
         public bool isPlaying { get; private set; }
 

@@ -23,10 +23,7 @@ namespace UnityEngine {
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && v == this;
@@ -34,7 +31,7 @@ namespace UnityEngine {
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        internal Vector3 Normalized() { float m = magnitude; return m > 1e-5f ? this / m : zero; }
+        internal Vector3 Normalized() { float m = magnitude; return m > 1e-5f ? this * (1 / m) : zero; }
         internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
@@ -47,10 +44,10 @@ namespace UnityEngine {
 
     public struct Quaternion {
         public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+        internal static Quaternion Mul(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
@@ -70,7 +67,7 @@ namespace UnityEngine {
                 float s = (float)Math.Sin(h);
                 return new Quaternion(a.x * s, a.y * s, a.z * s, (float)Math.Cos(h));
             }
-            return Axis(ey, Vector3.up) * Axis(ex, new Vector3(1, 0, 0)) * Axis(ez, Vector3.forward);
+            return Mul(Mul(Axis(ey, Vector3.up), Axis(ex, new Vector3(1, 0, 0))), Axis(ez, Vector3.forward));
         }
 
         internal static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
@@ -85,7 +82,7 @@ namespace UnityEngine {
             }
         }
 
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
+        internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
             Vector3 f = forward.Normalized();
             if (f == Vector3.zero) return identity;
             Vector3 r = Vector3.Cross(upwards, f).Normalized();
@@ -129,7 +126,7 @@ namespace UnityEngine {
     public struct Color {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1) { }
+        internal Color(float r, float g, float b) : this(r, g, b, 1) { }
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
         public static Color clear => new Color(0, 0, 0, 0);
@@ -137,7 +134,6 @@ namespace UnityEngine {
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public static class ColorUtility {
@@ -160,9 +156,9 @@ namespace UnityEngine {
 
     public struct Bounds {
         public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        internal Vector3 min => center - size / 2;
-        internal Vector3 max => center + size / 2;
+        internal Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        internal Vector3 min => center - size * 0.5f;
+        internal Vector3 max => center + size * 0.5f;
         internal bool Intersects(Bounds o) =>
             min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
     }

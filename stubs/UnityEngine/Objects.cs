@@ -18,7 +18,6 @@ namespace UnityEngine {
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object u ? this == u : o is null && this == null;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, null, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
@@ -31,11 +30,11 @@ namespace UnityEngine {
         internal bool active = true, asset, wasActive;
         internal string scene;
         public int layer;
-        public string tag = "Untagged";
+        internal string tag = "Untagged";
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject(string name, params Type[] types) {
+        internal GameObject(string name, params Type[] types) {
             this.name = name;
             transform = types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
             transform.gameObject = this;
@@ -56,7 +55,7 @@ namespace UnityEngine {
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components.OfType<T>()).ToArray();
+        internal T[] GetComponentsInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         internal Component AddComponent(Type t) {
@@ -73,7 +72,7 @@ namespace UnityEngine {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.components.OfType<T>().ToArray();
@@ -107,8 +106,8 @@ namespace UnityEngine {
             set => localPosition = parent == null ? value : parent.InverseTransformPoint(value);
         }
         public Quaternion rotation {
-            get => parent == null ? localRotation : parent.rotation * localRotation;
-            set => localRotation = parent == null ? value : parent.rotation.Inverse() * value;
+            get => parent == null ? localRotation : Quaternion.Mul(parent.rotation, localRotation);
+            set => localRotation = parent == null ? value : Quaternion.Mul(parent.rotation.Inverse(), value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;

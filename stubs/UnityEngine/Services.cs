@@ -13,7 +13,7 @@ namespace UnityEngine {
     }
 
     public static class Time {
-        public static float time;
+        internal static float time;
         public static float deltaTime => 1f / 60;
         public static float smoothDeltaTime => deltaTime;
     }
@@ -31,7 +31,7 @@ namespace UnityEngine {
 
     public static class Random {
         static System.Random random = new System.Random();
-        public static void InitState(int seed) => random = new System.Random(seed);
+        internal static void InitState(int seed) => random = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
