@@ -31,7 +31,7 @@ public static class Scenes
 
     static GameObject UI(string name, Transform parent, bool active = true)
     {
-        var g = new GameObject(name, typeof(RectTransform));
+        var g = new GameObject(name, true);
         g.transform.parent = parent;
         g.SetActive(active);
         return g;

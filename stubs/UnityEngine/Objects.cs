@@ -27,21 +27,20 @@ namespace UnityEngine {
 
     public class GameObject : Object {
         internal List<Component> components = new List<Component>();
-        internal bool active = true, asset, wasActive;
+        internal bool active = true, asset;
         internal string scene;
         public int layer;
         internal string tag = "Untagged";
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        internal GameObject(string name, params Type[] types) {
+        internal GameObject(string name, bool rectTransform = false) {
             this.name = name;
-            transform = types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+            transform = rectTransform ? new RectTransform() : new Transform();
             transform.gameObject = this;
             components.Add(transform);
             scene = Engine.buildingScene ?? Engine.activeScene;
             Engine.objects.Add(this);
-            foreach (Type t in types.Where(t => t != typeof(RectTransform))) AddComponent(t);
         }
 
         public bool activeSelf => active;
@@ -57,9 +56,8 @@ namespace UnityEngine {
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         internal T[] GetComponentsInChildren<T>() => Engine.Hierarchy(this).SelectMany(g => g.components.OfType<T>()).ToArray();
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        internal Component AddComponent(Type t) {
-            Component c = (Component)Activator.CreateInstance(t);
+        public T AddComponent<T>() where T : Component, new() {
+            T c = new T();
             c.gameObject = this;
             components.Add(c);
             if (Engine.buildingScene == null) Engine.Refresh(this);

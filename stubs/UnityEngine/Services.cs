@@ -72,7 +72,7 @@ namespace UnityEngine {
 
     public class Texture2D : Object { }
 
-    // Reads the Resources/ folder: .json and .txt files are text assets, .png files pictures.
+    // Reads the Resources/ folder: .json and .txt files are text assets, .png files sprites.
     public static class Resources {
         static Object LoadFile(string file) {
             string name = Path.GetFileNameWithoutExtension(file);
@@ -94,9 +94,7 @@ namespace UnityEngine {
             if (!Directory.Exists(dir)) return null;
             string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
             if (file == null) return null;
-            Object o = LoadFile(file);
-            if (typeof(T) == typeof(Texture2D) && o is Sprite) o = new Texture2D { name = o.name };
-            return o as T;
+            return LoadFile(file) as T;
         }
     }
 
