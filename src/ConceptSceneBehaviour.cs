@@ -143,6 +143,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Return) && continueButton.activeInHierarchy)
         {
             Continue();
+            return;
         }
         if (inputField.gameObject != null)
         {

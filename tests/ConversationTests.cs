@@ -1,5 +1,6 @@
 // Jobs 6, 7, 8 and 9: talking to a character, the picture game, the meaning game and questions,
 // with the Swap scripts button of a Russian conversation (job 10).
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -68,6 +69,7 @@ public class ConversationTests
         Assert.Contains("Word To Learn: No guesses remaining", none);
         Assert.Contains("Continue Label: Continue", none);
         Assert.Empty(PlayerManager.instance.saveGameInfo.vocabOriginal);
+        Assert.DoesNotContain("[error]", game.Do("wait 3", "key Return", "wait 1"));
     }
 
     [Fact]
@@ -81,6 +83,9 @@ public class ConversationTests
         Assert.Equal("small", ConceptSceneBehaviour.instance.conceptImages[0].sprite.name);
         game.Do("type girl", "key Return", "wait 1");
         Assert.Equal("Mädchen", PlayerManager.instance.saveGameInfo.vocabTranslated[0]);
+        Assert.Contains("Speech: Du wirkst verwirrt.", game.Do("wait 3", "key Return", "wait 1"));
+        Assert.Single(PlayerManager.instance.saveGameInfo.vocabOriginal);
+        Assert.Single(game.All.Split("[analytics] Level").Skip(1));
     }
 
     [Fact]
