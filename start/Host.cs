@@ -219,7 +219,7 @@ public class Host
         Frames(7);
     }
 
-    // A text is visible while its object is active, its canvas on and its colour not clear.
+    // A text is visible while its object is active, its canvas on, its colour not clear and its scale not zero.
     void PrintTexts(bool all)
     {
         var now = new HashSet<Component>();
@@ -235,7 +235,8 @@ public class Host
                     case TextMeshPro t: text = t.text; color = Color.white; on = t.enabled; break;
                     default: continue;
                 }
-                if (!on || color.a <= 0 || string.IsNullOrEmpty(text) || Ancestors(g).Any(a => a.GetComponent<Canvas>()?.enabled == false)) continue;
+                if (!on || color.a <= 0 || string.IsNullOrEmpty(text) || Ancestors(g).Any(a => a.GetComponent<Canvas>()?.enabled == false)
+                    || g.transform.lossyScale == Vector3.zero) continue;
                 now.Add(c);
                 text = text.Replace("\n", "\\n");
                 if (all || !shown.TryGetValue(c, out string before) || before != text) Engine.Print(g.name + ": " + text);

@@ -83,7 +83,7 @@ public class ConversationTests
         Assert.Equal("small", ConceptSceneBehaviour.instance.conceptImages[0].sprite.name);
         game.Do("type girl", "key Return", "wait 1");
         Assert.Equal("Mädchen", PlayerManager.instance.saveGameInfo.vocabTranslated[0]);
-        Assert.Contains("Speech: Du wirkst verwirrt.", game.Do("wait 3", "key Return", "wait 1"));
+        Assert.Contains("Word To Learn: Type the English word for Vogel", game.Do("wait 3", "key Return", "wait 1"));
         Assert.Single(PlayerManager.instance.saveGameInfo.vocabOriginal);
         Assert.Single(game.All.Split("[analytics] Level").Skip(1));
     }

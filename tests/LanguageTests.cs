@@ -9,7 +9,7 @@ public class LanguageTests
     public void ChoosingGermanStartsPlay()
     {
         using var game = new GameRun();
-        string menu = game.Do("wait 2", "look", "hover German");
+        string menu = game.Do("wait 3", "look", "hover German");
         Assert.Contains("Label: Deutsch", menu);
         Assert.Contains("Label: Russian", menu);
         Assert.Contains("German currently has 17 translated sentences and text to speech pronunciation help.", menu);

@@ -48,7 +48,7 @@ public class WorldTests
         Assert.Equal(new Vector3(1, 1, 1), PopUpObject.instance.transform.localScale);
         Assert.Contains("tree", PlayerManager.instance.saveGameInfo.vocabOriginal);
 
-        game.Do("click tree", "wait 1");
+        Assert.DoesNotContain("Word: Baum", game.Do("click tree", "wait 1", "look"));
         Assert.Equal(Vector3.zero, PopUpObject.instance.transform.localScale);
         string again = game.Do("click tree");
         Assert.Contains("[sound] click", again);
