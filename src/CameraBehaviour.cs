@@ -43,7 +43,7 @@ public class CameraBehaviour : MonoBehaviour
                 isDragging = true;
             }
         
-            if (isDragging) {
+            if (isDragging && Input.GetMouseButton(0)) {
                 offsetPosition = new Vector3(Mathf.Clamp(offsetPosition.x + delta.x * 0.1f, minXOffset, maxXOffset), currentOffsetPosition.y,
                     Mathf.Clamp(offsetPosition.z + delta.y * 0.1f, currentOffsetPosition.z + minZOffset, currentOffsetPosition.z + maxZOffset));
             }

@@ -262,14 +262,14 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
             wantToLearnText.text = "I want to learn";
             CreateButtons ();
         } else {
-            // Switches localization to the ToEnglish resources and a fixed language key before
+            // Switches localization to the chosen native language's ToEnglish resource before
             // relabelling the prompt text.
             I18n.SetPath ("ToEnglish/");
-            LocalizationManager.instance.SetLanguage ("deutsch");
+            LocalizationManager.instance.SetLanguage (langName.ToLower ());
             LocalizationManager.instance.UpdateText (wantToLearnText);
             var item = Instantiate (languageButtonPrefab, transform.position, Quaternion.identity, canvas.transform);
             parents.Add (item.transform);
-            string _langName = "Englisch";
+            string _langName = LocalizationManager.instance.Translate ("English");
             item.GetComponentInChildren<Text> ().text = _langName;
             Button b = item.GetComponent<Button> ();
             // The button value is the native language in lowercase, which SelectLanguage stores as

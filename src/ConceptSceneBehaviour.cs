@@ -539,9 +539,10 @@ public class ConceptSceneBehaviour : MonoBehaviour
             wordToSelect = wordToSelect.Replace("+", " ");
             if (hasNativeScript)
             {
-                if (translatedSentenceWordsNativeScript.Length > randomKey)
+                int position = Array.FindIndex(translatedSentenceWords, w => DialogueManager.RemovePunctuation(w) == wordToLearn);
+                if (translatedSentenceWordsNativeScript.Length > position)
                 {
-                    wordToLearnNativeScript = translatedSentenceWordsNativeScript[randomKey];
+                    wordToLearnNativeScript = translatedSentenceWordsNativeScript[position];
                 }
                 else
                 {
@@ -549,7 +550,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
                     {
                         Debug.Log(s);
                     }
-                    Debug.LogError("less native script words then latin words!" + translatedSentenceWordsNativeScript.Length + " / " + randomKey);
+                    Debug.LogError("less native script words then latin words!" + translatedSentenceWordsNativeScript.Length + " / " + position);
                 }
             }
         }
@@ -598,7 +599,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
             selectableWordsCopy.Remove(rW);
         }
         //Add the correct answer at a random position
-        randomWordsPicked.Insert(UnityEngine.Random.Range(0, randomWordsPicked.Count), wordToSelect);
+        randomWordsPicked.Insert(UnityEngine.Random.Range(0, randomWordsPicked.Count + 1), wordToSelect);
 
         if (usingNativeScript)
         {
@@ -685,7 +686,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
             difference *= -1;
             for (int i = 0; i < difference; i++)
             {
-                childCount--;
+                childCount = livesParent.transform.childCount - 1;
                 foreach (Transform j in livesParent.transform)
                 {
                     if (!j.gameObject.activeSelf)
@@ -760,6 +761,10 @@ public class ConceptSceneBehaviour : MonoBehaviour
     {
         submittingInputField = LeanTween.delayedCall(0.1f, () =>
          {
+             if (!inputField.interactable)
+             {
+                 return;
+             }
              if (!PlayerManager.instance.saveGameInfo.learningEnglish)
              {
                  inputField.text = inputField.text.ToLower();

@@ -44,6 +44,7 @@ public class DialogueManager : MonoBehaviour {
 
     public void GoToKnot(string knot)
     {
+        story.ResetState();
         story.ChoosePathString(knot);
         UpdateText();
     }
@@ -54,8 +55,6 @@ public class DialogueManager : MonoBehaviour {
     public void UpdateText()
     {
         dialogueStrings.Clear();
-
-        story.ResetState();
         
         if (AnalyticsManager.instance != null) AnalyticsManager.instance.levelCount = 0;
         
@@ -143,7 +142,7 @@ public class DialogueManager : MonoBehaviour {
 
             if (hasWordForWordDialogue) {
                 string newWord = "<color=#ff0000ff>" + wordToLearn + "</color>";
-                string pattern = $@"\b{wordToLearn}\b";
+                string pattern = $@"\b{Regex.Escape(wordToLearn)}\b";
                 dialogue = Regex.Replace(dialogue, pattern, newWord);
             }
             else {
@@ -153,7 +152,7 @@ public class DialogueManager : MonoBehaviour {
         if (!string.IsNullOrEmpty(wordForWordDialogue)) { // add colours to words player knows for *word for word*
             string[] wordForWordSplitted = wordForWordDialogue.Split(sepperatorsWordForWord);
             string[] splittedDialogue = dialogue.Split(sepperators);
-            for (int i = 0; i < wordForWordSplitted.Length; i++) {
+            for (int i = 0; i < wordForWordSplitted.Length && i < splittedDialogue.Length; i++) {
                 string word = wordForWordSplitted[i];
                 word = RemovePunctuation(word);
                 word = word.Replace("+", " ");
@@ -171,7 +170,7 @@ public class DialogueManager : MonoBehaviour {
                     string cR = ColorUtility.ToHtmlStringRGBA(new Vector4(0.6f + UnityEngine.Random.Range(0, 5) / 10f, 0, 0.8f, 1));
                     cR = "<color=#" + cR + ">" + "<link=id_01>";
                     string newWord = cR + coloredD + "</link></a></color>";
-                    string pattern = $@"\b{coloredD}\b";
+                    string pattern = $@"\b{Regex.Escape(coloredD)}\b";
                     dialogue = Regex.Replace(dialogue, pattern, newWord);
                     ConceptSceneBehaviour.instance.PurpleWordTutorial();
                 }
@@ -190,11 +189,11 @@ public class DialogueManager : MonoBehaviour {
                 string cR = ColorUtility.ToHtmlStringRGBA(new Vector4(0.6f + UnityEngine.Random.Range(0, 5) / 10f, 0, 0.8f, 1));
                 cR = "<color=#" + cR + ">" + "<link=id_01>";
                 string newWord = cR + translation + "</link></a></color>";
-                string pattern = $@"\b{translation}\b";
+                string pattern = $@"\b{Regex.Escape(translation)}\b";
                 dialogue = Regex.Replace(dialogue, pattern, newWord);
                 if (!dialogue.Contains(translation)) { // because of the translation dictionary words could start with a lower case letter
                     translation = translation.Substring(0, 1).ToUpper() + translation.Substring(1, translation.Length-1);
-                    pattern = $@"\b{translation}\b";
+                    pattern = $@"\b{Regex.Escape(translation)}\b";
                     newWord = cR + translation + "</link></a></color>";
                     dialogue = Regex.Replace(dialogue, pattern, newWord);
                 }

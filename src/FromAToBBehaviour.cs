@@ -26,6 +26,7 @@ public class FromAToBBehaviour : MonoBehaviour
         if (points.Count - 1 == 0) {
 
             if (!comeBackSameWay) points.Clear();
+            else originalPoints.Reverse();
             points.AddRange(originalPoints);
             transform.position = points[0];
         }

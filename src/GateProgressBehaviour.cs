@@ -20,8 +20,6 @@ public class GateProgressBehaviour : MonoBehaviour {
         int unlockedAreas = PlayerManager.instance.saveGameInfo.vocabOriginal.Count / requiredWordsPerDistrict;
         Debug.Log($"{unlockedAreas} --- unlocked areas");
         
-        if (unlockedAreas > 1) return;
-        
         if (!inited) { // to prevent bridges popping into existence when re-entering the scene
             foreach (GameObject b in brokenBridges) {
                 b.SetActive(true);

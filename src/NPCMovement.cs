@@ -41,6 +41,7 @@ public class NPCMovement : MonoBehaviour
             audioSource.clip = audioClips[0];
             num = 0;
         }
+        walkSpeed = navMeshAgent.speed;
         foreach (Animator anim in anims)
         {
             anim.SetInteger("walkType", num);
@@ -54,6 +55,7 @@ public class NPCMovement : MonoBehaviour
         wobble = (2)
     };
     public UnityEngine.AI.NavMeshAgent navMeshAgent;
+    internal float walkSpeed;
     public UnityEngine.Transform targetDestination;
     public WalkTypes walkType;
     public GameObject thoughtBubble;
@@ -96,6 +98,7 @@ public class NPCMovement : MonoBehaviour
         }
         int num = UnityEngine.Random.Range(0, availableSentences.Count);
         sentence = availableSentences[num].Split('/')[0];
+        sentenceNativeScript = sentence;
         if (availableSentences[num].Split('/').Length > 2)
         {
             sentenceNativeScript = availableSentences[num].Split('/')[2];

@@ -84,7 +84,8 @@ public class NPCMovementManager : MonoBehaviour {
     {
         for (int i = 0; i < maxCreatures; i++)
         {
-            GameObject npc = Instantiate(creaturePrefabs[i % creaturePrefabs.Count], MoreDistantDestinations().position, Quaternion.identity, this.transform);
+            Transform spawn = MoreDistantDestinations();
+            GameObject npc = Instantiate(creaturePrefabs[i % creaturePrefabs.Count], spawn != null ? spawn.position : transform.position, Quaternion.identity, this.transform);
         }
     }
 
@@ -173,7 +174,7 @@ public class NPCMovementManager : MonoBehaviour {
             }
             else
             {
-                nPCMovement.navMeshAgent.speed = 1.5f;
+                nPCMovement.navMeshAgent.speed = nPCMovement.walkSpeed;
             }
 
 
@@ -237,7 +238,11 @@ public class NPCMovementManager : MonoBehaviour {
         }
         if (moreDistantDestination)
         {
-            npc.transform.position = MoreDistantDestinations(npc.transform.position).position;
+            Transform moreDistant = MoreDistantDestinations(npc.transform.position);
+            if (moreDistant != null)
+            {
+                npc.transform.position = moreDistant.position;
+            }
             AddNPC(npc);
         }
         else

@@ -108,6 +108,7 @@ public class PlayerMovement : MonoBehaviour
                     navMeshAgent.destination = new Vector3(targetedNPC.position.x, targetedNPC.position.y - 0.5f, targetedNPC.position.z);
                     
                     npcClicked = true;
+                    navMeshAgent.Resume();
                     npcSize = shootHit.transform.GetComponent<CapsuleCollider>().bounds.size.magnitude;
                     currentStopDistance = stopDistance + npcSize - 2.5f;
                 }

@@ -78,7 +78,7 @@ public class PopUpBehaviour : MonoBehaviour
         if(noBaseScene) {
             return;
         }
-        if(!PlayerMovement.instance.canMove || !PopUpObject.instance.canPop || PlayerMovement.instance.showingPopUp) {
+        if(!hasTranslation || EventSystem.current.IsPointerOverGameObject() || !PlayerMovement.instance.canMove || !PopUpObject.instance.canPop || PlayerMovement.instance.showingPopUp) {
             return;
         }
         PlayerMovement.instance.showingPopUp = true;

@@ -133,7 +133,7 @@ public class PopUpObject : MonoBehaviour
         if(NPCMovementManager.instance.currentStoppedNPC != null) {
             NPCMovementManager.instance.currentStoppedNPC.Continue();
         }
-        bool        isNewWord           = !PlayerManager.instance.saveGameInfo.vocabOriginal.Contains(word);
+        bool        isNewWord           = !PlayerManager.instance.saveGameInfo.vocabOriginal.Contains(word.Replace('+', ' '));
 
         if(isNewWord) {
             AudioManagerBehaviour.instance.PlayUiSound("success");

@@ -23,7 +23,10 @@ public class PopVisible : MonoBehaviour
     void OnEnable() {
         if(popOnStart) {
             transform.localScale        = new Vector3(0,0,0);
-            LeanTween.delayedCall(startDelay, ()=> { 
+            if(delayPop != null) {
+                LeanTween.cancel(delayPop.id);
+            }
+            delayPop = LeanTween.delayedCall(startDelay, ()=> { 
                 Pop();
             });
         }
@@ -32,6 +35,9 @@ public class PopVisible : MonoBehaviour
     void OnDestroy()
     {
         instances.Remove(this);
+        if(delayPop != null) {
+            LeanTween.cancel(delayPop.id);
+        }
     }
 
     void Start()
@@ -65,7 +71,7 @@ public class PopVisible : MonoBehaviour
 
             ltScale = LeanTween.scale    (gameObject, new Vector3(fullScale.x * flipScale,   fullScale.y,    fullScale.z),   popSpeed).setEase(leantWeenType);
             if(visibleFor > 0 && !dontHide) {
-                LeanTween.delayedCall    (visibleFor, ()=> {
+                delayPop = LeanTween.delayedCall    (visibleFor, ()=> {
                     popHide();
                 });
             }

@@ -49,7 +49,7 @@ public class ProceduralCreatureBehaviour : MonoBehaviour
                 MeshRenderer render = part.GetComponent<MeshRenderer>();
                 // A part whose name passes both the skin test and the cloth test receives both
                 // assignments, and the cloth material wins.
-                if ((part.name.Contains("skin"))) {
+                if ((part.name.ToLower().Contains("skin"))) {
                     if ((myCreatureType == creatureType.penguin)) {
                         // The integer Random.Range excludes its upper bound, so the index is
                         // always in range, but each material list must be non-empty or the indexer

@@ -49,6 +49,7 @@ public class ConversationTests
         Assert.Equal(new Vector3(-12, 0, 30), GameRun.Find<Transform>("Rabbit").position);
         Assert.Contains("Rabbit: My dad is at home.", PlayerManager.instance.saveGameInfo.usedSentences[1]);
         Assert.Contains("dad", PlayerManager.instance.saveGameInfo.vocabOriginal);
+        Assert.Contains("Speech: Willkommen", game.Do("click Bird", "wait 6"));
     }
 
     [Fact]
@@ -81,7 +82,7 @@ public class ConversationTests
         Assert.True(ConceptSceneBehaviour.instance.conceptImages[2].gameObject.activeSelf);
         Assert.Equal(1, PlayerManager.instance.lives);
         Assert.Equal("small", ConceptSceneBehaviour.instance.conceptImages[0].sprite.name);
-        game.Do("type girl", "key Return", "wait 1");
+        game.Do("type girl", "key Return", "key Return", "wait 1");
         Assert.Equal("Mädchen", PlayerManager.instance.saveGameInfo.vocabTranslated[0]);
         Assert.Contains("Word To Learn: Type the English word for Vogel", game.Do("wait 3", "key Return", "wait 1"));
         Assert.Single(PlayerManager.instance.saveGameInfo.vocabOriginal);

@@ -28,7 +28,7 @@ public class LifeTests
     [Fact]
     public void CreaturesSpawnFarOffAndWander()
     {
-        using var game = new GameRun();
+        using var game = new GameRun(2);
         game.Do("wait 0.3");
         var creatures = NPCMovementManager.instance.npcs;
         Assert.Equal(15, creatures.Count);
@@ -44,6 +44,8 @@ public class LifeTests
         game.Do("wait 2", "press German");
         NPCMovement thinking = WaitForBubble(game);
         Assert.True(Vector3.Distance(thinking.transform.position, PlayerMovement.instance.transform.position) < 5);
+        var near = creatures.Where(c => Vector3.Distance(c.transform.position, PlayerMovement.instance.transform.position) < 80);
+        Assert.Equal(new[] { 0.5f, 1.5f, 2f, 3.5f }, near.Select(c => c.navMeshAgent.speed).Distinct().OrderBy(speed => speed));
         string thought = thinking.thoughtBubble.GetComponentInChildren<TMPro.TextMeshPro>().text;
         Assert.Contains(thought, NPCMovementManager.instance.thoughtText.Select(s => s.Split('/')[0]));
         Assert.Contains("Thought Text: " + thought, game.All);
@@ -52,7 +54,7 @@ public class LifeTests
     [Fact]
     public void ClickingABubbleStopsTheCreature()
     {
-        using var game = Playing();
+        using var game = Playing(2);
         NPCMovement npc = WaitForBubble(game);
         game.Do("click Thought Bubble");
         Vector3 stoppedAt = npc.transform.position;
@@ -67,17 +69,17 @@ public class LifeTests
     [Fact]
     public void WeatherBubbleOpensTheWeatherWord()
     {
-        using var game = Playing(3);
+        using var game = Playing(1);
         NPCMovement npc = WaitForBubble(game);
         Assert.True(npc.specialSentence);
-        Assert.Contains("Word: Es regnet.", game.Do("click Thought Bubble"));
-        Assert.Contains("It's raining.", PlayerManager.instance.saveGameInfo.vocabOriginal);
+        Assert.Contains("Word: Es ist sehr windig.", game.Do("click Thought Bubble"));
+        Assert.Contains("It is very windy.", PlayerManager.instance.saveGameInfo.vocabOriginal);
     }
 
     [Fact]
     public void SnowWhitensAndRestores()
     {
-        using var game = Playing(10);
+        using var game = Playing(7);
         SnowBehaviour snow = WeatherBehaviour.instance.snowBehaviour;
         Material leaves = snow.snowyMaterials[0];
         Color green = leaves.GetColor("_Color");

@@ -58,6 +58,8 @@ public class WorldTests
         game.Do("click tree", "wait 1");
         string nothing = game.Do("hover statue", "click statue");
         Assert.DoesNotContain("[page]", nothing);
+        Assert.True(PlayerMovement.instance.canMove);
+        Assert.False(PlayerMovement.instance.showingPopUp);
         Assert.Equal(Vector3.zero, PopUpObject.instance.transform.localScale);
         Assert.Single(PlayerManager.instance.saveGameInfo.vocabOriginal);
     }
@@ -107,5 +109,11 @@ public class WorldTests
         Assert.True(GameRun.Find<Transform>("Fixed Bridge 1").gameObject.activeSelf);
         game.Do("click 0 140", "wait 30");
         Assert.Equal(140, PlayerMovement.instance.transform.position.z, 1);
+
+        PlayerManager.instance.saveGameInfo.vocabOriginal.AddRange(Enumerable.Range(1, 15).Select(i => "word " + i));
+        game.Do("quit");
+        using var resumed = new GameRun(prefs: game.Prefs);
+        resumed.Do("wait 1");
+        Assert.True(GateProgressBehaviour.instance.fixedBridges.TrueForAll(bridge => bridge.activeSelf));
     }
 }
