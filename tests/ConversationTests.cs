@@ -1,5 +1,5 @@
-// Jobs 6, 7, 8 and 9: talking to a character, the picture game, the meaning game and questions,
-// with the Swap scripts button of a Russian conversation (job 10).
+// Talking to a character, the picture game, the meaning game and questions, with the Swap
+// scripts button of a Russian conversation.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 1, 2, 3 and 12: choosing a language, learning English, resuming a save, the pause menu.
+// Choosing a language, learning English, resuming a save, the pause menu.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 14 to 22: creatures, their bubbles, weather, day and night, the idle showcase, graphics
+// Creatures, their bubbles, weather, day and night, the idle showcase, graphics
 // settings, sounds and events, scenery and the Houdini types.
 using System.Linq;
 using System.Runtime.InteropServices;

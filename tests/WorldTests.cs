@@ -1,4 +1,4 @@
-// Jobs 4, 5, 10, 11 and 13: walking and the camera, words from objects, the script toggle, the
+// Walking and the camera, words from objects, the script toggle, the
 // dictionary and the bridges.
 using System.Linq;
 using UnityEngine;
