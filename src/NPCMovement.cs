@@ -50,13 +50,13 @@ public class NPCMovement : MonoBehaviour
     }
     public enum WalkTypes
     {
-        walk = (0),
-        hop = (1),
-        wobble = (2)
+        walk = 0,
+        hop = 1,
+        wobble = 2
     };
-    public UnityEngine.AI.NavMeshAgent navMeshAgent;
+    public NavMeshAgent navMeshAgent;
     internal float walkSpeed;
-    public UnityEngine.Transform targetDestination;
+    public Transform targetDestination;
     public WalkTypes walkType;
     public GameObject thoughtBubble;
     private TextMeshPro thoughtBubbleText;

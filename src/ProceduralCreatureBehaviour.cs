@@ -34,13 +34,13 @@ public class ProceduralCreatureBehaviour : MonoBehaviour
     }
     void Start() {
         LeanTween.delayedCall(0.1f, () => {
-            if ((name.ToLower().Contains("rabbit"))) {
+            if (name.ToLower().Contains("rabbit")) {
                 myCreatureType = creatureType.bunny;
-            }else if ((name.ToLower().Contains("penguin"))) {
+            }else if (name.ToLower().Contains("penguin")) {
                 myCreatureType = creatureType.penguin;
-            }else if ((name.ToLower().Contains("cow"))) {
+            }else if (name.ToLower().Contains("cow")) {
                 myCreatureType = creatureType.cow;
-            }else if ((name.ToLower().Contains("turtle"))) {
+            }else if (name.ToLower().Contains("turtle")) {
                 myCreatureType = creatureType.turtle;
             }
             // Only the direct children of the first child are visited, and a matching part without
@@ -49,14 +49,14 @@ public class ProceduralCreatureBehaviour : MonoBehaviour
                 MeshRenderer render = part.GetComponent<MeshRenderer>();
                 // A part whose name passes both the skin test and the cloth test receives both
                 // assignments, and the cloth material wins.
-                if ((part.name.ToLower().Contains("skin"))) {
-                    if ((myCreatureType == creatureType.penguin)) {
+                if (part.name.ToLower().Contains("skin")) {
+                    if (myCreatureType == creatureType.penguin) {
                         // The integer Random.Range excludes its upper bound, so the index is
                         // always in range, but each material list must be non-empty or the indexer
                         // throws.
                         skinColor = Random.Range(0, NPCMaterialManager.instance.skinMaterialsPinguin.Count);
                         render.material = NPCMaterialManager.instance.skinMaterialsPinguin[skinColor];
-                    }else if ((myCreatureType == creatureType.bunny)) {
+                    }else if (myCreatureType == creatureType.bunny) {
                         skinColor = Random.Range(0, NPCMaterialManager.instance.skinMaterialsBunny.Count);
                         render.material = NPCMaterialManager.instance.skinMaterialsBunny[skinColor];
                     }else {
@@ -64,11 +64,12 @@ public class ProceduralCreatureBehaviour : MonoBehaviour
                         render.material = NPCMaterialManager.instance.skinMaterials[skinColor];
                     }
                     render.receiveShadows = false;
-                }            if ((part.name.ToLower().Contains("cloth"))) {
-                    if ((myCreatureType == creatureType.penguin)) {
+                }
+                if (part.name.ToLower().Contains("cloth")) {
+                    if (myCreatureType == creatureType.penguin) {
                         clothColor = Random.Range(0, NPCMaterialManager.instance.clothingMaterialsPinguin.Count);
                         render.material = NPCMaterialManager.instance.clothingMaterialsPinguin[clothColor];
-                    }else if ((myCreatureType == creatureType.bunny)) {
+                    }else if (myCreatureType == creatureType.bunny) {
                         clothColor = Random.Range(0, NPCMaterialManager.instance.clothingMaterialsBunny.Count);
                         render.material = NPCMaterialManager.instance.clothingMaterialsBunny[clothColor];
                     }else {
@@ -76,37 +77,34 @@ public class ProceduralCreatureBehaviour : MonoBehaviour
                         render.material = NPCMaterialManager.instance.clothingMaterials[clothColor];
                     }
                     render.receiveShadows = false;
-                }    }
+                }
+            }
             LeanTween.delayedCall(0.1f, () => {
-                if ((myCreatureType == creatureType.penguin)) {
+                if (myCreatureType == creatureType.penguin) {
                     transform.localPosition = new Vector3(0, 0, 0);
-                }else if ((myCreatureType == creatureType.bunny)) {
+                }else if (myCreatureType == creatureType.bunny) {
                     transform.localPosition = new Vector3(0, -0.7f, 0);
-                }else if ((myCreatureType == creatureType.cow)) {
+                }else if (myCreatureType == creatureType.cow) {
                     transform.localPosition = new Vector3(0, 0, 0);
-                }else if ((myCreatureType == creatureType.turtle)) {
+                }else if (myCreatureType == creatureType.turtle) {
                     transform.localPosition = new Vector3(0, -0.8f, 0);
                 }
                 // A value under 1.2 is rolled again once, which favours larger sizes, and the
                 // second roll is kept whatever it is. For example, a first roll of 1.1 is
                 // re-rolled to 1.3, giving a scale of 1 + 1.3 = 2.3.
                 float height = Random.Range(1f, 1.5f);
-                if ((height < 1.2f)) {
+                if (height < 1.2f) {
                     height = Random.Range(1f, 1.5f);
                 }
                 // Cows and turtles keep their existing scale, while every other kind ends up
                 // between 2 and 2.5 on each axis.
-                if ((((myCreatureType != creatureType.cow) 
-                            && (myCreatureType != creatureType.turtle)))) {
-                    transform.localScale = new Vector3(1, 1, 1);
-                    transform.localScale = new Vector3((1 
-                                    + (height + 0)), (1 
-                                    + (height + 0)), (1 
-                                    + (height + 0)));
-                }});
+                if (myCreatureType != creatureType.cow && myCreatureType != creatureType.turtle) {
+                    transform.localScale = new Vector3(1 + height, 1 + height, 1 + height);
+                }
+            });
         });
     }
-    void ProcCow(  ) {
+    void ProcCow() {
         Transform frontLegs = transform.parent.FindChild("Front Legs");
         Transform backLegs = transform.parent.FindChild("Back Legs");
         frontLegs.parent = transform;
