@@ -59,8 +59,7 @@ public class CameraBehaviour : MonoBehaviour
     }
 
     public void Refresh() {
-        Vector3 targetCamPos = player.TransformPoint(offsetPosition);
-        targetCamPos = Vector3.Lerp(transform.position, player.TransformPoint(offsetPosition), posSmoothing * Time.deltaTime);
+        Vector3 targetCamPos = Vector3.Lerp(transform.position, player.TransformPoint(offsetPosition), posSmoothing * Time.deltaTime);
         transform.position = targetCamPos;
 
         Quaternion camTargetRot = Quaternion.LookRotation(player.position - transform.position);

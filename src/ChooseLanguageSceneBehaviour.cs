@@ -67,7 +67,6 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
         // Every locale resource becomes one button. At least one is needed, because the padding
         // below reads the first and last columns.
         Object[] langs = Resources.LoadAll ("Locales/");
-        int size = langs.Length;
         GameObject parent = null;
         int i = 0;
         int n = 0;
@@ -125,8 +124,6 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
     }
 
     void AddToEnglishLanguageButtons () {
-
-        RectTransform r = toEnglishparent.GetComponent<RectTransform> ();
 
         // English comes first and starts highlighted, followed by one button per ToEnglish
         // resource.
@@ -201,10 +198,10 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
         // each hover.
         langs = Resources.LoadAll ("Locales/");
         int count = 0;
-        foreach (Object _lang in langs) {
-            if (_lang.name == lang) {
+        foreach (Object locale in langs) {
+            if (locale.name == lang) {
 
-                string loc = _lang.ToString ();
+                string loc = locale.ToString ();
                 string[] allLines = loc.Split (new string[] { "\"," }, System.StringSplitOptions.None);
 
                 foreach (string line in allLines) {
@@ -269,8 +266,8 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
             LocalizationManager.instance.UpdateText (wantToLearnText);
             var item = Instantiate (languageButtonPrefab, transform.position, Quaternion.identity, canvas.transform);
             parents.Add (item.transform);
-            string _langName = LocalizationManager.instance.Translate ("English");
-            item.GetComponentInChildren<Text> ().text = _langName;
+            string englishLabel = LocalizationManager.instance.Translate ("English");
+            item.GetComponentInChildren<Text> ().text = englishLabel;
             Button b = item.GetComponent<Button> ();
             // The button value is the native language in lowercase, which SelectLanguage stores as
             // the chosen language.
@@ -304,7 +301,7 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
         // Picks the speech code: English when learning English, or the language's own code if
         // known. With no code, the purple-word flag is set on the save.
         if (PlayerManager.instance.saveGameInfo.learningEnglish) {
-            LocalizationManager.instance.currentLanguageCode = LocalizationManager.instance.languageCodes[("english")];
+            LocalizationManager.instance.currentLanguageCode = LocalizationManager.instance.languageCodes["english"];
         } else if (LocalizationManager.instance.languageCodes.ContainsKey (lang)) {
             LocalizationManager.instance.currentLanguageCode = LocalizationManager.instance.languageCodes[lang];
         } else {
@@ -350,7 +347,7 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
         // Russian also drops the apostrophe from the shared word separators. These four scripts
         // each get their own font and alphabet and enable the native-script toggle.
         if (lang.ToLower ().Equals ("russian")) {
-            DialogueManager.sepperators = DialogueManager.sepperators.Except (new char[] { '\'' }).ToArray<char> ();
+            DialogueManager.sepperators = DialogueManager.sepperators.Except (new char[] { '\'' }).ToArray ();
             DialogueManager.instance.currentNativeFont = DialogueManager.instance.cyrillicFont;
             DialogueManager.instance.currentABC = DialogueManager.instance.cyrillicABC;
             ToggleNativeScript.instance.gameObject.SetActive (true);
@@ -373,7 +370,7 @@ public class ChooseLanguageSceneBehaviour : MonoBehaviour {
         LeanTween.delayedCall (0.1f, () => { PlayerMovement.instance.canMove = true; });
         // Learning English also removes the apostrophe from the separators.
         if (learningEnglish) {
-            DialogueManager.sepperators = DialogueManager.sepperators.Except (new char[] { '\'' }).ToArray<char> ();
+            DialogueManager.sepperators = DialogueManager.sepperators.Except (new char[] { '\'' }).ToArray ();
         }
 
         // Selectable words and the gate word count are set up last, after the language and

@@ -77,15 +77,15 @@ public class ConceptSceneBehaviour : MonoBehaviour
         SetDayNightStrings();
         SetStartingLives();
 
-        string[] ds = dialogueString[0].Split(':');
-        ds[0] = ds[0].Trim();
-        if (!ds[0].Equals(lastChar))
+        string[] speakerAndLine = dialogueString[0].Split(':');
+        speakerAndLine[0] = speakerAndLine[0].Trim();
+        if (!speakerAndLine[0].Equals(lastChar))
         {
             panInUI = true;
         }
 
-        lastChar = ds[0];
-        dialogueString[0] = ds[1];
+        lastChar = speakerAndLine[0];
+        dialogueString[0] = speakerAndLine[1];
 
         if (panInUI)
         {
@@ -105,21 +105,21 @@ public class ConceptSceneBehaviour : MonoBehaviour
 
     private void SetDayNightStrings()
     {
-        List<string> temp = new List<string>();
-        List<string> temp1 = new List<string>();
+        List<string> nightLines = new List<string>();
+        List<string> dayLines = new List<string>();
         foreach (string s in dialogueString)
         {
             if (s.Contains("NIGHT"))
             {
-                temp.Add(s);
+                nightLines.Add(s);
             }
             else
             {
-                temp1.Add(s);
+                dayLines.Add(s);
             }
         }
         int counter = 0;
-        foreach (string s in temp)
+        foreach (string s in nightLines)
         {
             dialogueString.Remove(s);
             if (DayNightCycleBehaviour.instance.timeOfDay == DayNightCycleBehaviour.TimeOfDay.nighttime)
@@ -128,9 +128,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
             }
             counter++;
         }
-        if (temp.Count > 0 && DayNightCycleBehaviour.instance.timeOfDay == DayNightCycleBehaviour.TimeOfDay.nighttime)
+        if (nightLines.Count > 0 && DayNightCycleBehaviour.instance.timeOfDay == DayNightCycleBehaviour.TimeOfDay.nighttime)
         {
-            foreach (string s in temp1)
+            foreach (string s in dayLines)
             {
                 dialogueString.Remove(s);
             }
@@ -413,12 +413,12 @@ public class ConceptSceneBehaviour : MonoBehaviour
 
     private bool KnowWordInLowerOrUpperCase(string word)
     {
-        string rMP = DialogueManager.RemovePunctuation(word);
-        if (rMP.Length == 0)
+        string bareWord = DialogueManager.RemovePunctuation(word);
+        if (bareWord.Length == 0)
         {
             return true;
         }
-        return PlayerManager.instance.saveGameInfo.vocabTranslated.Contains(rMP.ToLower()) || PlayerManager.instance.saveGameInfo.vocabTranslated.Contains(rMP.Substring(0, 1).ToUpper() + rMP.Substring(1, rMP.Length - 1));
+        return PlayerManager.instance.saveGameInfo.vocabTranslated.Contains(bareWord.ToLower()) || PlayerManager.instance.saveGameInfo.vocabTranslated.Contains(bareWord.Substring(0, 1).ToUpper() + bareWord.Substring(1, bareWord.Length - 1));
     }
 
     private void EnableCorrectGame(bool foundConceptWord, string wordToLearn)
@@ -457,11 +457,11 @@ public class ConceptSceneBehaviour : MonoBehaviour
     private void EnableConceptGame(string wordToLearn)
     {
         conceptParent.SetActive(true);
-        string[] getMultipleSpritePaths = ConceptDictionary.conceptDictionary[imageWord].Split(',');
+        string[] iconNames = ConceptDictionary.conceptDictionary[imageWord].Split(',');
 
-        for (int i = 0; i < getMultipleSpritePaths.Length; i++)
+        for (int i = 0; i < iconNames.Length; i++)
         {
-            Sprite newSprite = Resources.Load<Sprite>("icons/" + getMultipleSpritePaths[i]);
+            Sprite newSprite = Resources.Load<Sprite>("icons/" + iconNames[i]);
             conceptImages[i].sprite = newSprite;
         }
 
@@ -492,9 +492,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
             {
                 if(PlayerManager.instance.saveGameInfo.learningEnglish)
                 {
-                    string temp = LocalizationManager.instance.Translate("Type the YourLanguage word for X");
-                    temp = temp.Replace("X", "\"" + wordToLearn + "\"");
-                    wordToLearnText.text = temp;
+                    string prompt = LocalizationManager.instance.Translate("Type the YourLanguage word for X");
+                    prompt = prompt.Replace("X", "\"" + wordToLearn + "\"");
+                    wordToLearnText.text = prompt;
                 }
                 else
                 {
@@ -519,10 +519,10 @@ public class ConceptSceneBehaviour : MonoBehaviour
         if (randomWordsToLearn.Count > 0)
         {
             //Pick a random word
-            List<string> lrandomWordsToLearn = new List<string>();
-            lrandomWordsToLearn.AddRange(randomWordsToLearn.Keys.ToList());
-            int randomKey = UnityEngine.Random.Range(0, lrandomWordsToLearn.Count);
-            wordToSelect = lrandomWordsToLearn[randomKey];
+            List<string> randomWordKeys = new List<string>();
+            randomWordKeys.AddRange(randomWordsToLearn.Keys);
+            int randomKey = UnityEngine.Random.Range(0, randomWordKeys.Count);
+            wordToSelect = randomWordKeys[randomKey];
             if (!randomWordsToLearn.ContainsKey(wordToSelect))
             {
                 Debug.Log("this shouldnt happen!");
@@ -532,9 +532,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
             }
             wordToLearn = randomWordsToLearn[wordToSelect];
 
-            for (int i = 0; i < lrandomWordsToLearn.Count; i++)
+            for (int i = 0; i < randomWordKeys.Count; i++)
             {
-                lrandomWordsToLearn[i] = lrandomWordsToLearn[i].Replace("+", " ");
+                randomWordKeys[i] = randomWordKeys[i].Replace("+", " ");
             }
             wordToSelect = wordToSelect.Replace("+", " ");
             if (hasNativeScript)
@@ -557,7 +557,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
         else
         {
             List<string> remove = new List<string>();
-            remove.AddRange(selectableWords.ToList());
+            remove.AddRange(selectableWords);
             foreach(string s in remove)
             {
                 if(PlayerManager.instance.saveGameInfo.vocabOriginal.Contains(s))
@@ -594,9 +594,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
         }
         for (int i = 0; i < 2; i++)
         {
-            string rW = selectableWordsCopy[UnityEngine.Random.Range(0, selectableWordsCopy.Count)];
-            randomWordsPicked.Add(rW);
-            selectableWordsCopy.Remove(rW);
+            string randomWord = selectableWordsCopy[UnityEngine.Random.Range(0, selectableWordsCopy.Count)];
+            randomWordsPicked.Add(randomWord);
+            selectableWordsCopy.Remove(randomWord);
         }
         //Add the correct answer at a random position
         randomWordsPicked.Insert(UnityEngine.Random.Range(0, randomWordsPicked.Count + 1), wordToSelect);
@@ -609,9 +609,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
         {
             if (PlayerManager.instance.saveGameInfo.learningEnglish)
             {
-                string temp = LocalizationManager.instance.Translate("What do you think X means?");
-                temp = temp.Replace("X", "\"" + wordToLearn + "\"");
-                selectWordExplanation.text = temp;
+                string explanation = LocalizationManager.instance.Translate("What do you think X means?");
+                explanation = explanation.Replace("X", "\"" + wordToLearn + "\"");
+                selectWordExplanation.text = explanation;
             }
             else
             {
@@ -620,12 +620,12 @@ public class ConceptSceneBehaviour : MonoBehaviour
         }
 
 
-        int getCounter = 0;
+        int buttonIndex = 0;
         foreach (Transform child in selectWordParent.transform.Find("ButtonParent"))
         {
-            child.GetComponentInChildren<Text>().text = randomWordsPicked[getCounter].ToLower();
-            ChooseWordListener(child.GetComponent<Button>(), randomWordsPicked[getCounter]);
-            getCounter++;
+            child.GetComponentInChildren<Text>().text = randomWordsPicked[buttonIndex].ToLower();
+            ChooseWordListener(child.GetComponent<Button>(), randomWordsPicked[buttonIndex]);
+            buttonIndex++;
         }
         if (usingNativeScript)
         {
@@ -809,7 +809,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
     {
         if (containsQuestion)
         {
-            EnableQuestion(completeString);
+            EnableQuestion(completeDialogueParts);
             continueButton.SetActive(false);
             return;
         }
@@ -864,9 +864,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
 
         inputField.interactable = false;
         string[] complete = completeDialogue.Split('(');
-        containsQuestion = complete.Length > 1 ? true : false;
+        containsQuestion = complete.Length > 1;
 
-        completeString = complete;
+        completeDialogueParts = complete;
         if (containsQuestion)
         {
             EnableQuestion(complete);
@@ -877,7 +877,7 @@ public class ConceptSceneBehaviour : MonoBehaviour
         }
     }
 
-    private string[] completeString;
+    private string[] completeDialogueParts;
 
     private void EnableQuestion(string[] complete)
     {
@@ -887,31 +887,31 @@ public class ConceptSceneBehaviour : MonoBehaviour
 
         string[] questions = complete[1].Substring(0, complete[1].Length - 2).Split('/');
         answers.AddRange(questions);
-        playerSpeechBubble.text = answers[counter];
+        playerSpeechBubble.text = answers[answerIndex];
     }
 
     public void ToggleAnswerText()
     {
-        counter++;
+        answerIndex++;
 
-        if (counter >= answers.Count)
+        if (answerIndex >= answers.Count)
         {
-            counter = 0;
+            answerIndex = 0;
         }
-        playerSpeechBubble.text = answers[counter];
+        playerSpeechBubble.text = answers[answerIndex];
     }
-    private int counter = 0;
+    private int answerIndex = 0;
 
     public void AnswerQuestion()
     {
         containsQuestion = false;
-        counter++;
-        if (counter >= answers.Count)
+        answerIndex++;
+        if (answerIndex >= answers.Count)
         {
-            counter = 0;
+            answerIndex = 0;
         }
 
-        string playerString = answers[counter];
+        string playerString = answers[answerIndex];
         completeDialogue = completeDialogue.Replace(playerString, string.Empty);
         completeDialogue = completeDialogue.Replace("/", string.Empty);
 
@@ -942,9 +942,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
 
             if (PlayerManager.instance.saveGameInfo.learningEnglish)
             {
-                string temp = LocalizationManager.instance.Translate("Type the YourLanguage word for X");
-                temp = temp.Replace("X", "\"" + wordToLearn + "\"");
-                wordToLearnText.text = temp;
+                string prompt = LocalizationManager.instance.Translate("Type the YourLanguage word for X");
+                prompt = prompt.Replace("X", "\"" + wordToLearn + "\"");
+                wordToLearnText.text = prompt;
             }
             else
             {
@@ -970,9 +970,9 @@ public class ConceptSceneBehaviour : MonoBehaviour
 
             if(PlayerManager.instance.saveGameInfo.learningEnglish)
             {
-                string temp = LocalizationManager.instance.Translate("What do you think X means?");
-                temp = temp.Replace("X", "\"" + wordToLearn + "\"");
-                selectWordExplanation.text = temp;
+                string explanation = LocalizationManager.instance.Translate("What do you think X means?");
+                explanation = explanation.Replace("X", "\"" + wordToLearn + "\"");
+                selectWordExplanation.text = explanation;
             }
             else
             {

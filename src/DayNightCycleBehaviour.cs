@@ -26,7 +26,7 @@ public class DayNightCycleBehaviour : MonoBehaviour
     private float maxDistancePlayerToLights = 15f;
 
     private LTDescr colorTween;
-    private LTDescr shadowTeen;
+    private LTDescr shadowTween;
     private LTDescr rotateTween;
     private LTDescr changeDayLightTween;
 
@@ -73,7 +73,7 @@ public class DayNightCycleBehaviour : MonoBehaviour
                 });
             });
 
-            shadowTeen = LeanTween.value(gameObject, 0, 1, loopTime/2).setOnUpdate((val) => {
+            shadowTween = LeanTween.value(gameObject, 0, 1, loopTime/2).setOnUpdate((val) => {
                 light.shadowStrength = val;
             });
 
@@ -92,7 +92,7 @@ public class DayNightCycleBehaviour : MonoBehaviour
                 });
             });
             
-            shadowTeen = LeanTween.value(gameObject, 1, 0, loopTime/2).setOnUpdate((val) => {
+            shadowTween = LeanTween.value(gameObject, 1, 0, loopTime/2).setOnUpdate((val) => {
                 light.shadowStrength = val;
             });
             rotateTween = LeanTween.rotateY(gameObject, 70f, loopTime/2);
@@ -172,7 +172,7 @@ public class DayNightCycleBehaviour : MonoBehaviour
 
     public void GoToMidday() {
         LeanTween.cancel(colorTween.uniqueId);
-        LeanTween.cancel(shadowTeen.uniqueId);
+        LeanTween.cancel(shadowTween.uniqueId);
         LeanTween.cancel(rotateTween.uniqueId);
         LeanTween.cancel(changeDayLightTween.uniqueId);
         

@@ -166,11 +166,11 @@ public class DialogueManager : MonoBehaviour {
                 if (PlayerManager.instance.saveGameInfo.vocabOriginal.Contains(word)
                     || PlayerManager.instance.saveGameInfo.vocabOriginal.Contains(synWord)
                     ) {
-                    string coloredD = RemovePunctuation(splittedDialogue[i]);
-                    string cR = ColorUtility.ToHtmlStringRGBA(new Vector4(0.6f + UnityEngine.Random.Range(0, 5) / 10f, 0, 0.8f, 1));
-                    cR = "<color=#" + cR + ">" + "<link=id_01>";
-                    string newWord = cR + coloredD + "</link></a></color>";
-                    string pattern = $@"\b{Regex.Escape(coloredD)}\b";
+                    string dialogueWord = RemovePunctuation(splittedDialogue[i]);
+                    string openTag = ColorUtility.ToHtmlStringRGBA(new Vector4(0.6f + UnityEngine.Random.Range(0, 5) / 10f, 0, 0.8f, 1));
+                    openTag = "<color=#" + openTag + ">" + "<link=id_01>";
+                    string newWord = openTag + dialogueWord + "</link></a></color>";
+                    string pattern = $@"\b{Regex.Escape(dialogueWord)}\b";
                     dialogue = Regex.Replace(dialogue, pattern, newWord);
                     ConceptSceneBehaviour.instance.PurpleWordTutorial();
                 }
@@ -186,15 +186,15 @@ public class DialogueManager : MonoBehaviour {
 
                 string translation = LocalizationManager.instance.Translate(wordToCheck, true);
 
-                string cR = ColorUtility.ToHtmlStringRGBA(new Vector4(0.6f + UnityEngine.Random.Range(0, 5) / 10f, 0, 0.8f, 1));
-                cR = "<color=#" + cR + ">" + "<link=id_01>";
-                string newWord = cR + translation + "</link></a></color>";
+                string openTag = ColorUtility.ToHtmlStringRGBA(new Vector4(0.6f + UnityEngine.Random.Range(0, 5) / 10f, 0, 0.8f, 1));
+                openTag = "<color=#" + openTag + ">" + "<link=id_01>";
+                string newWord = openTag + translation + "</link></a></color>";
                 string pattern = $@"\b{Regex.Escape(translation)}\b";
                 dialogue = Regex.Replace(dialogue, pattern, newWord);
                 if (!dialogue.Contains(translation)) { // because of the translation dictionary words could start with a lower case letter
                     translation = translation.Substring(0, 1).ToUpper() + translation.Substring(1, translation.Length-1);
                     pattern = $@"\b{Regex.Escape(translation)}\b";
-                    newWord = cR + translation + "</link></a></color>";
+                    newWord = openTag + translation + "</link></a></color>";
                     dialogue = Regex.Replace(dialogue, pattern, newWord);
                 }
             

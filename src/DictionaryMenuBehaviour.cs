@@ -108,8 +108,8 @@ public class DictionaryMenuBehaviour : MonoBehaviour {
 
         int i = 0;
         Dictionary<string, string> pronDic = new Dictionary<string, string>();
-        foreach (string nas in PlayerManager.instance.saveGameInfo.nativeScriptDic) {
-            pronDic.Add(nas.Split(',')[0],nas.Split(',')[1]);
+        foreach (string nativeScriptEntry in PlayerManager.instance.saveGameInfo.nativeScriptDic) {
+            pronDic.Add(nativeScriptEntry.Split(',')[0],nativeScriptEntry.Split(',')[1]);
         }
         
         foreach (string word in PlayerManager.instance.saveGameInfo.vocabOriginal) {

@@ -85,7 +85,7 @@ public class NPCMovementManager : MonoBehaviour {
         for (int i = 0; i < maxCreatures; i++)
         {
             Transform spawn = MoreDistantDestinations();
-            GameObject npc = Instantiate(creaturePrefabs[i % creaturePrefabs.Count], spawn != null ? spawn.position : transform.position, Quaternion.identity, this.transform);
+            Instantiate(creaturePrefabs[i % creaturePrefabs.Count], spawn != null ? spawn.position : transform.position, Quaternion.identity, this.transform);
         }
     }
 
@@ -154,64 +154,64 @@ public class NPCMovementManager : MonoBehaviour {
         List<NPCMovement> potentialHosts = new List<NPCMovement>();
         bool thoughtBubbleNearby = false;
         walkers.AddRange(npcs);
-        foreach (NPCMovement nPCMovement in walkers)
+        foreach (NPCMovement npcMovement in walkers)
         {
 			bool isWalking = false;
-			if(!nPCMovement.navMeshAgent.isOnNavMesh) {
+			if(!npcMovement.navMeshAgent.isOnNavMesh) {
 				isWalking = false;
-				ReachedDestination (nPCMovement);	
+				ReachedDestination (npcMovement);	
 				continue;
 			}
 			
-            float distance = Mathf.Abs(Vector3.Distance(nPCMovement.transform.position, PlayerMovement.instance.transform.position));
+            float distance = Mathf.Abs(Vector3.Distance(npcMovement.transform.position, PlayerMovement.instance.transform.position));
             if (distance > maxDistanceToPlayer * 5)
             {
-                ReachedDestination(nPCMovement);
+                ReachedDestination(npcMovement);
             }
             else if (distance > maxDistanceToPlayer)
             {
-                nPCMovement.navMeshAgent.speed = 20;
+                npcMovement.navMeshAgent.speed = 20;
             }
             else
             {
-                nPCMovement.navMeshAgent.speed = nPCMovement.walkSpeed;
+                npcMovement.navMeshAgent.speed = npcMovement.walkSpeed;
             }
 
 
-            if (nPCMovement.targetDestination == null)
+            if (npcMovement.targetDestination == null)
             {
-                Transform possibleTransform = NearbyDestinations(nPCMovement.transform.position);
+                Transform possibleTransform = NearbyDestinations(npcMovement.transform.position);
                 if (possibleTransform != null)
                 {
-                    nPCMovement.navMeshAgent.destination = possibleTransform.position;
-                    nPCMovement.targetDestination = possibleTransform;
-                    nPCMovement.navMeshAgent.Resume();
+                    npcMovement.navMeshAgent.destination = possibleTransform.position;
+                    npcMovement.targetDestination = possibleTransform;
+                    npcMovement.navMeshAgent.Resume();
                     isWalking = true;
-                    nPCMovement.StartWalking();
+                    npcMovement.StartWalking();
                 }
 
             }
-            else if (nPCMovement.navMeshAgent.remainingDistance <= stopDistance)
+            else if (npcMovement.navMeshAgent.remainingDistance <= stopDistance)
             {
                 isWalking = false;
-                ReachedDestination(nPCMovement);
+                ReachedDestination(npcMovement);
             }
             else
             {
                 isWalking = true;
             }
 
-            foreach (Animator anim in nPCMovement.anims)
+            foreach (Animator anim in npcMovement.anims)
             {
                 anim.SetBool("walking", isWalking);
             }
-            if (nPCMovement.thoughtBubble.activeSelf)
+            if (npcMovement.thoughtBubble.activeSelf)
             {
                 thoughtBubbleNearby = true;
             }
-            if (Mathf.Abs(Vector3.Distance(nPCMovement.transform.position, PlayerMovement.instance.transform.position)) < 5)
+            if (Mathf.Abs(Vector3.Distance(npcMovement.transform.position, PlayerMovement.instance.transform.position)) < 5)
             {
-                potentialHosts.Add(nPCMovement);
+                potentialHosts.Add(npcMovement);
             }
         }
         bubbleTimer += Time.deltaTime;

@@ -32,12 +32,12 @@ public class PopUpBehaviour : MonoBehaviour
         if(name.Contains("sea")) {
             return;
         }
-        MeshRenderer[]  tempMeshes = GetComponents<MeshRenderer>();
-        MeshRenderer[]  temehm     = GetComponentsInChildren<MeshRenderer>(); 
-        foreach(var mesh in tempMeshes) {
+        MeshRenderer[]  ownMeshes   = GetComponents<MeshRenderer>();
+        MeshRenderer[]  childMeshes = GetComponentsInChildren<MeshRenderer>(); 
+        foreach(var mesh in ownMeshes) {
             meshes.Add(mesh);
         }
-        foreach(var mesh in temehm) {
+        foreach(var mesh in childMeshes) {
             meshes.Add(mesh);
         }
         foreach(var mesh in meshes) {

@@ -280,10 +280,10 @@ public class PopUpObject : MonoBehaviour
 
         }
         else {
-            int          numberOfWorlds = LocalizationManager.instance.Translate(word, true).Split('/').Length;
+            int          numberOfParts  = LocalizationManager.instance.Translate(word, true).Split('/').Length;
             wordTranslated              = LocalizationManager.instance.Translate(word, true).Split('/')[0];
             if(weatherComment) {
-                if(numberOfWorlds <= 2) {
+                if(numberOfParts <= 2) {
                     TTSBehaviour.PlayAudio(wordTranslated);
                 }
                 else {
@@ -294,7 +294,7 @@ public class PopUpObject : MonoBehaviour
                 }
             }
             else {
-                hasNativeWord               = numberOfWorlds > 1;
+                hasNativeWord               = numberOfParts > 1;
                 if(hasNativeWord) {
                     wordNativeScript        = LocalizationManager.instance.Translate(word, true).Split('/')[1];
                     TTSBehaviour.PlayAudio(wordNativeScript);
