@@ -74,9 +74,9 @@ public class ConceptDictionary : MonoBehaviour
 			// options keeps empty entries between adjacent separators.
 			string[] split = copy.Split (DialogueManager.sepperators);
 
-			foreach (string newS in split) {
-				string newS2 = DialogueManager.RemovePunctuation (newS);
-				selectableWords.Add (newS2);
+			foreach (string piece in split) {
+				string word = DialogueManager.RemovePunctuation (piece);
+				selectableWords.Add (word);
 			}
 		}
 	}
